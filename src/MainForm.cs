@@ -1292,6 +1292,20 @@ namespace SuprNovaXP
 			updateButt.Enabled = true;
 		}
 
+		// Hands a document or link to the desktop's opener. Mono 6.6 and later on Linux refuse
+		// that in Process.Start (mono/mono#19836), so xdg-open is then called by name.
+		private void OpenWithDesktop(string target)
+		{
+			try
+			{
+				Process.Start(target);
+			}
+			catch (Win32Exception)
+			{
+				Process.Start("xdg-open", "\"" + target + "\"");
+			}
+		}
+
 		// ToolBar event handlers
 		private void followInfoLinkCMI_Click(object sender, System.EventArgs e)
 		{
@@ -1309,7 +1323,7 @@ namespace SuprNovaXP
 				}
 				if (infoUri.Scheme == Uri.UriSchemeHttp || infoUri.Scheme == Uri.UriSchemeHttps)
 				{
-					Process.Start(infoUri.AbsoluteUri);
+					OpenWithDesktop(infoUri.AbsoluteUri);
 				}
 			}
 		}
@@ -1339,7 +1353,7 @@ namespace SuprNovaXP
 				}
 				try
 				{
-					Process.Start(new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOf("/")));
+					OpenWithDesktop(new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOf("/")+1));
 				}
 				catch(Exception ex)
 				{
@@ -1749,7 +1763,7 @@ namespace SuprNovaXP
 				// open file in default torrent app?
 				try
 				{
-					Process.Start(new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOf("/")));
+					OpenWithDesktop(new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOf("/")+1));
 				}
 				catch(Exception ex)
 				{

@@ -1,0 +1,1 @@
+<html><frameset rows="*"><frame name='main' src='http://mirror1.example' border="0"></frameset></html>
