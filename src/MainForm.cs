@@ -1120,6 +1120,13 @@ namespace SuprNovaXP
 
 		private void UpdateLocalList()
 		{
+			// Mono's list view is not safe to fill from a worker thread while its own thread lays
+			// it out, so the list is filled on the form's thread.
+			if (InvokeRequired)
+			{
+				Invoke(new MethodInvoker(UpdateLocalList));
+				return;
+			}
 			statusPanel.Text = "Status: Updating Local List...";
 
 			listView1.Size = new Size(listView1.Size.Width, listView1.Size.Height - 24);

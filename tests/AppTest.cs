@@ -84,13 +84,15 @@ public abstract class AppTest : IDisposable
 		return (T)typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
 	}
 
+	/// <summary>Pumps the form's messages, as its own loop would, until done.</summary>
 	protected static void Wait(Func<bool> done)
 	{
 		DateTime end = DateTime.Now.AddSeconds(30);
 		while (!done())
 		{
 			Assert.True(DateTime.Now < end, "timed out");
-			System.Threading.Thread.Sleep(50);
+			Application.DoEvents();
+			System.Threading.Thread.Sleep(20);
 		}
 	}
 

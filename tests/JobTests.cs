@@ -24,8 +24,7 @@ public class JobTests : AppTest
 		pref.SetBoolPreference("GetNewsPage2OnStartUp", false);
 		form = new MainForm();
 		form.Show();
-		Wait(() => form.myThread != null);
-		form.myThread.Join();
+		Wait(() => form.myThread != null && !form.myThread.IsAlive);
 		Assert.Equal(new Rectangle(40, 30, 800, 500), form.Bounds);
 		Assert.Equal("Using Mirror: http://mirror1.example", Field<StatusBarPanel>("usingMirrorPanel").Text);
 		Assert.Equal(6, form.listView1.Items.Count);
@@ -293,8 +292,7 @@ public class JobTests : AppTest
 	public void ExitSavesWindowForTheNextStart()
 	{
 		form.Show();
-		Wait(() => form.myThread != null);
-		form.myThread.Join();
+		Wait(() => form.myThread != null && !form.myThread.IsAlive);
 		form.Bounds = new Rectangle(20, 25, 640, 480);
 		Click("exitMI_Click");
 		form = new MainForm();
