@@ -136,7 +136,7 @@ namespace SuprNovaXP
 			this.infoTB.ReadOnly = true;
 			this.infoTB.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
 			this.infoTB.Size = new System.Drawing.Size(400, 120);
-			this.infoTB.TabIndex = 0;
+			this.infoTB.TabIndex = 1;
 			this.infoTB.Text = "";
 			this.filesLV.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
 				this.fileCol,
@@ -146,7 +146,7 @@ namespace SuprNovaXP
 			this.filesLV.Location = new System.Drawing.Point(8, 136);
 			this.filesLV.Name = "filesLV";
 			this.filesLV.Size = new System.Drawing.Size(400, 144);
-			this.filesLV.TabIndex = 1;
+			this.filesLV.TabIndex = 2;
 			this.filesLV.View = System.Windows.Forms.View.Details;
 			this.fileCol.Text = "File";
 			this.fileCol.Width = 300;
@@ -158,7 +158,7 @@ namespace SuprNovaXP
 			this.closeButt.Location = new System.Drawing.Point(344, 288);
 			this.closeButt.Name = "closeButt";
 			this.closeButt.Size = new System.Drawing.Size(64, 24);
-			this.closeButt.TabIndex = 2;
+			this.closeButt.TabIndex = 0;
 			this.closeButt.Text = "Close";
 			this.AcceptButton = this.closeButt;
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
