@@ -969,7 +969,9 @@ namespace SuprNovaXP
 
 		private void StartUp()
 		{
-			CheckForNewVersion();
+			// Its dialogs run on the form's thread: under Mono one shown from this thread hangs once
+			// its text box scrolls.
+			listView1.Invoke(new MethodInvoker(CheckForNewVersion));
 			DoDonate();
 			GetMirror();
 
@@ -1121,10 +1123,11 @@ namespace SuprNovaXP
 		private void UpdateLocalList()
 		{
 			// Mono's list view is not safe to fill from a worker thread while its own thread lays
-			// it out, so the list is filled on the form's thread.
-			if (InvokeRequired)
+			// it out, so the list is filled on the form's thread. Mono's Form answers InvokeRequired
+			// false on every thread and its Invoke runs on the caller's, so the list view's are used.
+			if (listView1.InvokeRequired)
 			{
-				Invoke(new MethodInvoker(UpdateLocalList));
+				listView1.Invoke(new MethodInvoker(UpdateLocalList));
 				return;
 			}
 			statusPanel.Text = "Status: Updating Local List...";
@@ -1300,7 +1303,8 @@ namespace SuprNovaXP
 		}
 
 		// Hands a document or link to the desktop's opener. Mono 6.6 and later on Linux refuse
-		// that in Process.Start (mono/mono#19836), so xdg-open is then called by name.
+		// that in Process.Start (mono/mono#19836), so xdg-open is then called by name, with
+		// slashes in place of the backslashes it does not read as separators.
 		private void OpenWithDesktop(string target)
 		{
 			try
@@ -1309,7 +1313,7 @@ namespace SuprNovaXP
 			}
 			catch (Win32Exception)
 			{
-				Process.Start("xdg-open", "\"" + target + "\"");
+				Process.Start("xdg-open", "\"" + target.Replace('\\', '/') + "\"");
 			}
 		}
 

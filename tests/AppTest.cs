@@ -26,7 +26,7 @@ public class StandIn : IDisposable
 		Directory.CreateDirectory(Dir);
 		host = Process.Start(new ProcessStartInfo("python3", "\"" + Site + "/../webhost.py\" \"" + Site + "\" 0") { UseShellExecute = false, RedirectStandardOutput = true });
 		WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", int.Parse(host.StandardOutput.ReadLine()));
-		File.WriteAllText(Dir + "/xdg-open", "#!/bin/sh\necho \"$1\" >> " + Dir + "/opened.txt\n");
+		File.WriteAllText(Dir + "/xdg-open", "#!/bin/sh\nprintf '%s\\n' \"$1\" >> " + Dir + "/opened.txt\n");
 		Process.Start(new ProcessStartInfo("chmod", "+x " + Dir + "/xdg-open") { UseShellExecute = false }).WaitForExit();
 		Environment.SetEnvironmentVariable("PATH", Dir + ":" + Environment.GetEnvironmentVariable("PATH"));
 		Environment.CurrentDirectory = Dir;
@@ -161,8 +161,18 @@ public abstract class AppTest : IDisposable
 		string path = Path.Combine(StandIn.Dir, file);
 		OnDialog(dialog =>
 		{
-			Find<ComboBox>(dialog, c => c.Text == preset).Text = path;
-			Press(dialog, "Save");
+			// Typed on the dialog's own thread, as a user's keys are: a long name scrolls the box.
+			ComboBox name = Find<ComboBox>(dialog, c => c.Text == preset);
+			name.BeginInvoke(new MethodInvoker(() =>
+			{
+				name.Text = "";
+				foreach (char key in path)
+				{
+					name.Text += key;
+					name.SelectionStart = name.Text.Length;
+				}
+				Press(dialog, "Save");
+			}));
 		});
 		return path;
 	}

@@ -47,6 +47,33 @@ public class JobTests : AppTest
 	}
 
 	[Fact]
+	public void StartUpVersionCheckSavesZipUnderANameLongerThanTheBox()
+	{
+		new Preference().SetBoolPreference("CheckForNewOnStartUp", true);
+		string zip = null;
+		OnDialog(box =>
+		{
+			zip = SaveAs("SuprNovaXP.zip", new string('z', 60) + ".zip");
+			Press(box, "Yes");
+		});
+		// The program's own loop, until StartUp is through. A dialog that hangs on the StartUp thread
+		// holds the display from every thread, so the deadline ends the test run.
+		Timer done = new Timer();
+		done.Tick += delegate { if (form.myThread != null && !form.myThread.IsAlive) form.Close(); };
+		done.Start();
+		using (new System.Threading.Timer(state =>
+		{
+			Console.Error.WriteLine("The start-up version check hung.");
+			System.Diagnostics.Process.GetCurrentProcess().Kill();
+		}, null, 30000, -1))
+		{
+			Application.Run(form);
+		}
+		done.Stop();
+		Assert.Equal(SiteFile("updates.example/software/SuprNovaXP.zip"), File.ReadAllBytes(zip));
+	}
+
+	[Fact]
 	public void RefreshMirrorReadsTheIndexFrame()
 	{
 		Click("refreshMirrorMI_Click");
@@ -143,7 +170,8 @@ public class JobTests : AppTest
 		Assert.Equal(SiteFile(torrents + "starship_tactics.torrent"), File.ReadAllBytes(Path.Combine(StandIn.Dir, "starship_tactics.torrent")));
 		Assert.Equal(SiteFile(torrents + "long_night.torrent"), File.ReadAllBytes(Path.Combine(StandIn.Dir, "long_night.torrent")));
 		Wait(() => File.Exists(Path.Combine(StandIn.Dir, "opened.txt")) && File.ReadAllLines(Path.Combine(StandIn.Dir, "opened.txt")).Length == 2);
-		Assert.Contains("starship_tactics.torrent", File.ReadAllLines(Path.Combine(StandIn.Dir, "opened.txt"))[0]);
+		// The opener got the downloaded files themselves.
+		Assert.Equal(new[] { Path.Combine(StandIn.Dir, "long_night.torrent"), Path.Combine(StandIn.Dir, "starship_tactics.torrent") }, File.ReadAllLines(Path.Combine(StandIn.Dir, "opened.txt")).OrderBy(p => p));
 	}
 
 	[Fact]
