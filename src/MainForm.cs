@@ -969,8 +969,8 @@ namespace SuprNovaXP
 
 		private void StartUp()
 		{
-			// Its dialogs run on the form's thread: under Mono one shown from this thread hangs once
-			// its text box scrolls.
+			// CheckForNewVersion's dialogs run on the form's thread: under Mono one shown from this
+			// thread hangs once its text box scrolls.
 			listView1.Invoke(new MethodInvoker(CheckForNewVersion));
 			DoDonate();
 			GetMirror();
@@ -1124,7 +1124,7 @@ namespace SuprNovaXP
 		{
 			// Mono's list view is not safe to fill from a worker thread while its own thread lays
 			// it out, so the list is filled on the form's thread. Mono's Form answers InvokeRequired
-			// false on every thread and its Invoke runs on the caller's, so the list view's are used.
+			// false on every thread and its Invoke runs on the caller's, so the list view's are asked.
 			if (listView1.InvokeRequired)
 			{
 				listView1.Invoke(new MethodInvoker(UpdateLocalList));
