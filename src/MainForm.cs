@@ -931,17 +931,18 @@ namespace SuprNovaXP
 			{
 				statusPanel.Text = "Status: Checking For New Version...";
 				string version = sna.MakeWebRequest(new Uri("http://updates.example/software/snXPVersion.txt"), "GET", "SuprNovaXP.example", null, false);
-				int v1L = int.Parse(version.Substring(0,1));
-				int v2L = int.Parse(version.Substring(2,1));
-				int v3L = int.Parse(version.Substring(4,1));
-				int v4L = int.Parse(version.Substring(6,1));
+				int v1L = int.Parse(version.Split('.')[0]);
+				int v2L = int.Parse(version.Split('.')[1]);
+				int v3L = int.Parse(version.Split('.')[2]);
+				int v4L = int.Parse(version.Split('.')[3]);
 
-				int v1S = int.Parse(Application.ProductVersion.Substring(0,1));
-				int v2S = int.Parse(Application.ProductVersion.Substring(2,1));
-				int v3S = int.Parse(Application.ProductVersion.Substring(4,1));
-				int v4S = int.Parse(Application.ProductVersion.Substring(6,1));
+				int v1S = int.Parse(Application.ProductVersion.Split('.')[0]);
+				int v2S = int.Parse(Application.ProductVersion.Split('.')[1]);
+				int v3S = int.Parse(Application.ProductVersion.Split('.')[2]);
+				int v4S = int.Parse(Application.ProductVersion.Split('.')[3]);
 
-				if ((v1L > v1S) || (v2L > v2S) || (v3L > v3S) || (v4L > v4S))
+				// The first part that differs decides.
+				if ((v1L > v1S) || (v1L == v1S && ((v2L > v2S) || (v2L == v2S && ((v3L > v3S) || (v3L == v3S && v4L > v4S))))))
 				{
 					// get the changelog
 					string changeLog = sna.MakeWebRequest(new Uri("http://updates.example/software/snXPChangeLog.txt"), "GET", "SuprNovaXP.example", null, false);
@@ -1071,7 +1072,8 @@ namespace SuprNovaXP
 						
 						// Get total read lines
 						progressBar1.Minimum = 0;
-						progressBar1.Maximum = (int)response.ContentLength;
+						// An unknown length (-1) clamps to 0, as in SuprNovaAdapter.MakeWebRequest.
+						progressBar1.Maximum = (int)Math.Max(0L, Math.Min((long)int.MaxValue, response.ContentLength));
 						progressBar1.Value = 0;
 
 						localStream = File.Create(localFilename);
@@ -1096,7 +1098,7 @@ namespace SuprNovaXP
 							returnBytesProcessed = Math.Round((double)(bytesProcessed / 1024));
 							whatOfWhatLabel.Text = " ( " + returnBytesProcessed + " of " + returnTotalBytes + "K)";
 
-							progressBar1.Value += bytesRead;
+							progressBar1.Value = (int)Math.Min((long)progressBar1.Maximum, (long)progressBar1.Value + bytesRead);
 						} while (bytesRead > 0);
 
 					}
@@ -1356,7 +1358,7 @@ namespace SuprNovaXP
 				// open file in default torrent app?
 				try
 				{
-					DownloadFile(torrentFile, new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOf("/")+1));
+					DownloadFile(torrentFile, new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOfAny(new char[] {'/', '\\'})+1));
 				}
 				catch(Exception ex)
 				{
@@ -1364,7 +1366,9 @@ namespace SuprNovaXP
 				}
 				try
 				{
-					OpenWithDesktop(new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOf("/")+1));
+					// Only a .torrent is handed on: the opener would run a program the link names.
+					if (torrentFile.ToLower().EndsWith(".torrent"))
+						OpenWithDesktop(new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOfAny(new char[] {'/', '\\'})+1));
 				}
 				catch(Exception ex)
 				{
@@ -1499,7 +1503,9 @@ namespace SuprNovaXP
 		{
 			if (viewOnlyCategoryCMI.Text == "View &Only This Category")
 			{
-				string category = listView1.SelectedItems[0].SubItems[1].Text.Substring(0,listView1.SelectedItems[0].SubItems[1].Text.IndexOf(" - "));
+				// Needs a selected row; a category without " - " is whole.
+				if (listView1.SelectedItems.Count == 0) return;
+				string category = listView1.SelectedItems[0].SubItems[1].Text.Substring(0,(listView1.SelectedItems[0].SubItems[1].Text + " - ").IndexOf(" - "));
 				Filter(category,"Category");
 				viewOnlyCategoryCMI.Text = "View &All Categories";
 			}
@@ -1513,6 +1519,7 @@ namespace SuprNovaXP
 
 		private void viewOnlySubCategoryCMI_Click(object sender, System.EventArgs e)
 		{
+			if (listView1.SelectedItems.Count == 0) return;
 			if (viewOnlySubCategoryCMI.Text == "View Only This &Sub-Category")
 			{
 				string category = listView1.SelectedItems[0].SubItems[1].Text;
@@ -1521,7 +1528,7 @@ namespace SuprNovaXP
 			}
 			else
 			{
-				string category = listView1.SelectedItems[0].SubItems[1].Text.Substring(0,listView1.SelectedItems[0].SubItems[1].Text.IndexOf(" - "));
+				string category = listView1.SelectedItems[0].SubItems[1].Text.Substring(0,(listView1.SelectedItems[0].SubItems[1].Text + " - ").IndexOf(" - "));
 				Filter(category,"Category");
 				viewOnlyCategoryCMI.Text = "View &All Categories";
 				viewOnlySubCategoryCMI.Text = "View Only This &Sub-Category";
@@ -1542,24 +1549,25 @@ namespace SuprNovaXP
 					}
 				}
 
-				// download torrent
+				// download torrent; one the user downloaded before stays in the folder after
+				bool downloadedBefore = File.Exists(new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOfAny(new char[] {'/', '\\'})+1));
 				try
 				{
-					DownloadFile(torrentFile, new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOf("/")+1));
+					DownloadFile(torrentFile, new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOfAny(new char[] {'/', '\\'})+1));
 				}
 				catch(Exception ex)
 				{
 					ex.ToString();
 				}
-				FileInfo fi = new FileInfo(new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOf("/")+1));
+				FileInfo fi = new FileInfo(new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOfAny(new char[] {'/', '\\'})+1));
 
-					TorrentInfoForm tif = new TorrentInfoForm(torrentFile.Substring(torrentFile.LastIndexOf("/")+1), listView1.SelectedItems[0].SubItems[1].Text,
+					TorrentInfoForm tif = new TorrentInfoForm(torrentFile.Substring(torrentFile.LastIndexOfAny(new char[] {'/', '\\'})+1), listView1.SelectedItems[0].SubItems[1].Text,
 					listView1.SelectedItems[0].SubItems[2].Text, listView1.SelectedItems[0].SubItems[3].Text,
 					listView1.SelectedItems[0].SubItems[4].Text, listView1.SelectedItems[0].SubItems[5].Text,
 					listView1.SelectedItems[0].SubItems[6].Text, listView1.SelectedItems[0].SubItems[7].Text);
 				tif.ShowDialog(this);
 
-				fi.Delete();
+				if (!downloadedBefore) fi.Delete();
 
 				statusPanel.Text = "Status: Ready";
 			}
@@ -1765,7 +1773,7 @@ namespace SuprNovaXP
 				// download torrent
 				try
 				{
-					DownloadFile(torrentFile, new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOf("/")+1));
+					DownloadFile(torrentFile, new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOfAny(new char[] {'/', '\\'})+1));
 				}
 				catch(Exception ex)
 				{
@@ -1774,7 +1782,9 @@ namespace SuprNovaXP
 				// open file in default torrent app?
 				try
 				{
-					OpenWithDesktop(new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOf("/")+1));
+					// Only a .torrent is handed on: the opener would run a program the link names.
+					if (torrentFile.ToLower().EndsWith(".torrent"))
+						OpenWithDesktop(new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOfAny(new char[] {'/', '\\'})+1));
 				}
 				catch(Exception ex)
 				{

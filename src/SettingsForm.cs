@@ -192,7 +192,7 @@ namespace SuprNovaXP
 			this.serverTB.TabIndex = 2;
 			this.serverTB.Text = "";
 			this.portTB.Location = new System.Drawing.Point(56, 64);
-			this.portTB.MaxLength = 4;
+			this.portTB.MaxLength = 5;
 			this.portTB.Name = "portTB";
 			this.portTB.Size = new System.Drawing.Size(64, 20);
 			this.portTB.TabIndex = 3;
@@ -242,13 +242,20 @@ namespace SuprNovaXP
 			pref.SetBoolPreference("GetNewsPage1OnStartUp",retrieveNewsPage1CB.Checked);
 			pref.SetBoolPreference("GetNewsPage2OnStartUp",retrieveNewsPage2CB.Checked);	
 			pref.SetBoolPreference("CheckForNewOnStartUp",checkForNewCB.Checked);	
-			// Both fields need at least two characters; otherwise the stored proxy and the
-			// parent's current proxy are left unchanged.
-			if(serverTB.Text != null && serverTB.Text != "" && serverTB.Text.Length > 1 && portTB.Text != null && portTB.Text != "" && portTB.Text.Length > 1){
+			// Both fields need at least two characters and the port a number up to 65535; otherwise
+			// the stored proxy and the parent's current proxy are left unchanged, unless both are
+			// blank, which stops the use of a proxy.
+			int port;
+			if(serverTB.Text != null && serverTB.Text != "" && serverTB.Text.Length > 1 && portTB.Text != null && portTB.Text != "" && portTB.Text.Length > 1
+				&& int.TryParse(portTB.Text, System.Globalization.NumberStyles.None, null, out port) && port <= IPEndPoint.MaxPort){
 				pref.SetStringPreference("ProxyServer",serverTB.Text);
 				pref.SetStringPreference("ProxyPort",portTB.Text);
 				// Also applies the proxy to the parent form's sna right away.
-				_parentForm.sna.Proxy = new WebProxy(serverTB.Text,int.Parse(portTB.Text));
+				_parentForm.sna.Proxy = new WebProxy(serverTB.Text,port);
+			}else if(serverTB.Text == "" && portTB.Text == ""){
+				pref.SetStringPreference("ProxyServer","");
+				pref.SetStringPreference("ProxyPort","");
+				_parentForm.sna.Proxy = null;
 			}
 			this.Close();
 		}

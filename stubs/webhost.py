@@ -1,7 +1,8 @@
 #!/usr/bin/env python3
 # Stand-in for the web hosts SuprNovaXP reads (the index site, its mirror, the torrent host and the
 # update host): an HTTP proxy bound to 127.0.0.1. It answers each proxied GET http://HOST/PATH with
-# the file SITE/HOST/PATH, or 404 when there is none, and always sends Content-Length.
+# the file SITE/HOST/PATH, or 404 when there is none. Like a server that streams its output, it
+# sends no Content-Length: the body ends when the connection closes.
 # Usage: webhost.py SITE PORT (PORT 0 takes a free port; the port taken is printed first).
 import http.server
 import os
@@ -20,7 +21,6 @@ class Handler(http.server.BaseHTTPRequestHandler):
         with open(path, "rb") as f:
             body = f.read()
         self.send_response(200)
-        self.send_header("Content-Length", str(len(body)))
         self.end_headers()
         self.wfile.write(body)
 

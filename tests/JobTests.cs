@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -155,6 +156,14 @@ public class JobTests : AppTest
 		Assert.Equal(new[] { "Games - Console" }, Column(1));
 		Click("viewOnlyCategoryCMI_Click");
 		Assert.Equal(7, form.listView1.Items.Count);
+		// Nothing selected leaves the list; a category without " - " is taken whole.
+		Select(null);
+		Click("viewOnlyCategoryCMI_Click");
+		Click("viewOnlySubCategoryCMI_Click");
+		Assert.Equal(7, form.listView1.Items.Count);
+		Select("Quick Notes 2.1");
+		Click("viewOnlyCategoryCMI_Click");
+		Assert.Equal(new[] { "Apps" }, Column(1));
 	}
 
 	[Fact]
@@ -162,14 +171,24 @@ public class JobTests : AppTest
 	{
 		Click("refreshMirrorMI_Click");
 		Update("News", "Both");
+		// The stand-in sends no length; an error box would fail the download.
+		string error = null;
+		OnDialog(box => { error = box.Text; Press(box, "OK"); });
 		Select("Starship Tactics & Co");
 		Click("downloadTorrentCMI_Click");
+		Assert.Null(error);
 		Select("The Long Night");
 		Click("listView1_DoubleClick");
+		// A link to a file that is no .torrent is saved but not handed to the opener.
+		Field<DataTable>("listData").Select("Name = 'Quick Notes 2.1'")[0]["TorrentFile"] = "http://updates.example/software/snXPChangeLog.txt";
+		Select("Quick Notes 2.1");
+		Click("listView1_DoubleClick");
+		Assert.Equal(SiteFile("updates.example/software/snXPChangeLog.txt"), File.ReadAllBytes(Path.Combine(StandIn.Dir, "snXPChangeLog.txt")));
 		string torrents = "66.90.75.92/suprnova/torrents/";
 		Assert.Equal(SiteFile(torrents + "starship_tactics.torrent"), File.ReadAllBytes(Path.Combine(StandIn.Dir, "starship_tactics.torrent")));
 		Assert.Equal(SiteFile(torrents + "long_night.torrent"), File.ReadAllBytes(Path.Combine(StandIn.Dir, "long_night.torrent")));
-		Wait(() => File.Exists(Path.Combine(StandIn.Dir, "opened.txt")) && File.ReadAllLines(Path.Combine(StandIn.Dir, "opened.txt")).Length == 2);
+		Wait(() => File.Exists(Path.Combine(StandIn.Dir, "opened.txt")) && File.ReadAllLines(Path.Combine(StandIn.Dir, "opened.txt")).Length >= 2);
+		System.Threading.Thread.Sleep(500);
 		// The opener got the downloaded files themselves.
 		Assert.Equal(new[] { Path.Combine(StandIn.Dir, "long_night.torrent"), Path.Combine(StandIn.Dir, "starship_tactics.torrent") }, File.ReadAllLines(Path.Combine(StandIn.Dir, "opened.txt")).OrderBy(p => p));
 	}
@@ -282,6 +301,17 @@ public class JobTests : AppTest
 		});
 		Click("settingsMI_Click");
 		Assert.Equal(folder, new Preference().GetStringPreference("TorrentPath"));
+
+		// Both proxy fields blank: no proxy from now on.
+		OnDialog(dialog =>
+		{
+			Find<TextBox>(dialog, t => t.Name == "serverTB").Text = "";
+			Find<TextBox>(dialog, t => t.Name == "portTB").Text = "";
+			Press(dialog, "OK");
+		});
+		Click("settingsMI_Click");
+		Assert.Null(form.sna.Proxy);
+		Assert.Equal("", new Preference().GetStringPreference("ProxyServer"));
 	}
 
 	[Fact]

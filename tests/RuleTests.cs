@@ -113,15 +113,18 @@ public class RuleTests : AppTest
 	}
 
 	[Fact]
-	public void SettingsSkipEmptyPathAndProxyFieldsUnderTwoCharacters()
+	public void SettingsSkipEmptyPathAndProxyFieldsUnderTwoCharactersOrAPortNotANumber()
 	{
-		SettingsForm settings = new SettingsForm(form);
-		Find<TextBox>(settings, t => t.Name == "torrentPathTB").Text = "";
-		Find<TextBox>(settings, t => t.Name == "serverTB").Text = "proxy.example";
-		Find<TextBox>(settings, t => t.Name == "portTB").Text = "8";
-		Call(settings, "okButt_Click", settings, EventArgs.Empty);
-		Assert.Equal(StandIn.Dir, new Preference().GetStringPreference("TorrentPath"));
-		Assert.Equal("null", new Preference().GetStringPreference("ProxyServer"));
-		Assert.Null(form.sna.Proxy);
+		foreach (string port in new[] { "8", "8o8o" })
+		{
+			SettingsForm settings = new SettingsForm(form);
+			Find<TextBox>(settings, t => t.Name == "torrentPathTB").Text = "";
+			Find<TextBox>(settings, t => t.Name == "serverTB").Text = "proxy.example";
+			Find<TextBox>(settings, t => t.Name == "portTB").Text = port;
+			Call(settings, "okButt_Click", settings, EventArgs.Empty);
+			Assert.Equal(StandIn.Dir, new Preference().GetStringPreference("TorrentPath"));
+			Assert.Equal("null", new Preference().GetStringPreference("ProxyServer"));
+			Assert.Null(form.sna.Proxy);
+		}
 	}
 }
