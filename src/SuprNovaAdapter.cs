@@ -495,47 +495,47 @@ namespace SuprNovaXP
 				// becomes "Mar. 05". A month outside 1 to 12 keeps its digits, and non-digits make
 				// int.Parse throw.
 				string currentDateDay = currentDate1.Substring(0, 2); //dd
-				string currentDateYear = currentDate1.Substring(3, 2); //YY
-				switch(int.Parse(currentDateYear))
+				string currentDateMonth = currentDate1.Substring(3, 2); //MM
+				switch(int.Parse(currentDateMonth))
 				{
 					case 1:
-						currentDateYear = "Jan. ";
+						currentDateMonth = "Jan. ";
 						break;
 					case 2:
-						currentDateYear = "Feb. ";
+						currentDateMonth = "Feb. ";
 						break;
 					case 3:
-						currentDateYear = "Mar. ";
+						currentDateMonth = "Mar. ";
 						break;
 					case 4:
-						currentDateYear = "Apr. ";
+						currentDateMonth = "Apr. ";
 						break;
 					case 5:
-						currentDateYear = "May ";
+						currentDateMonth = "May ";
 						break;
 					case 6:
-						currentDateYear = "Jun. ";
+						currentDateMonth = "Jun. ";
 						break;
 					case 7:
-						currentDateYear = "Jul. ";
+						currentDateMonth = "Jul. ";
 						break;
 					case 8:
-						currentDateYear = "Aug. ";
+						currentDateMonth = "Aug. ";
 						break;
 					case 9:
-						currentDateYear = "Sep. ";
+						currentDateMonth = "Sep. ";
 						break;
 					case 10:
-						currentDateYear = "Oct. ";
+						currentDateMonth = "Oct. ";
 						break;
 					case 11:
-						currentDateYear = "Nov. ";
+						currentDateMonth = "Nov. ";
 						break;
 					case 12:
-						currentDateYear = "Dec. ";
+						currentDateMonth = "Dec. ";
 						break;
 				}
-				currentDate = currentDateYear + currentDateDay;
+				currentDate = currentDateMonth + currentDateDay;
 				tl.When = currentDate;
 						
 				string currentCategory = theItems[5].ToString();
