@@ -594,7 +594,7 @@ namespace SuprNovaXP
 			Stream objStream = null;
 			StreamReader srResponse = null;
 			WebResponse myWebResponse = null;
-			string urlEventToSet = "";
+			string indexSource = "";
 			try
 			{
 				WebRequest webReq = WebRequest.Create(location);
@@ -619,9 +619,9 @@ namespace SuprNovaXP
 						_baseForm.progressBar1.Minimum = 0;
 						// Is this main index?
 						if(location.ToString().IndexOf("suprnova.org/index.php") != -1) {
-							urlEventToSet = srResponse.ReadToEnd();
+							indexSource = srResponse.ReadToEnd();
 							_baseForm.progressBar1.Maximum = 100;
-							return urlEventToSet;
+							return indexSource;
 						}
 						else
 						{
@@ -679,7 +679,7 @@ namespace SuprNovaXP
 		{
 			// Set up expandable array to add/append
 			ArrayList returnValue = new ArrayList();
-			// Store the current ID rune
+			// Are we inside a quoted value?
 			bool quoted = false;
 			// Store temporary array values
 			string arrayValue = "";
