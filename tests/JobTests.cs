@@ -9,7 +9,7 @@ using SuprNovaXP;
 using Xunit;
 
 /// <summary>
-/// One test for each job in JOBS.md, through MainForm's own handlers against the stand-in.
+/// One test for each task a user does, through MainForm's own handlers against the stand-in.
 /// </summary>
 public class JobTests : AppTest
 {
