@@ -740,7 +740,7 @@ namespace SuprNovaXP
 			else if (windowState == "Minimized")
 				this.WindowState = FormWindowState.Minimized;
 
-			// torrent path check, defalut to current path
+			// torrent path check, default to the Personal folder
 			if ((new Preference().GetStringPreference("TorrentPath") == null) |
 				(new Preference().GetStringPreference("TorrentPath") == ""))
 			{
