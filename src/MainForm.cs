@@ -931,15 +931,17 @@ namespace SuprNovaXP
 			{
 				statusPanel.Text = "Status: Checking For New Version...";
 				string version = sna.MakeWebRequest(new Uri("http://updates.example/software/snXPVersion.txt"), "GET", "SuprNovaXP.example", null, false);
-				int v1L = int.Parse(version.Split('.')[0]);
-				int v2L = int.Parse(version.Split('.')[1]);
-				int v3L = int.Parse(version.Split('.')[2]);
-				int v4L = int.Parse(version.Split('.')[3]);
+				string[] latest = version.Split('.');
+				int v1L = int.Parse(latest[0]);
+				int v2L = int.Parse(latest[1]);
+				int v3L = int.Parse(latest[2]);
+				int v4L = int.Parse(latest[3]);
 
-				int v1S = int.Parse(Application.ProductVersion.Split('.')[0]);
-				int v2S = int.Parse(Application.ProductVersion.Split('.')[1]);
-				int v3S = int.Parse(Application.ProductVersion.Split('.')[2]);
-				int v4S = int.Parse(Application.ProductVersion.Split('.')[3]);
+				string[] current = Application.ProductVersion.Split('.');
+				int v1S = int.Parse(current[0]);
+				int v2S = int.Parse(current[1]);
+				int v3S = int.Parse(current[2]);
+				int v4S = int.Parse(current[3]);
 
 				// The first part that differs decides.
 				if ((v1L > v1S) || (v1L == v1S && ((v2L > v2S) || (v2L == v2S && ((v3L > v3S) || (v3L == v3S && v4L > v4S))))))
