@@ -47,15 +47,19 @@ namespace SuprNovaXP
 			InitializeComponent();
 			_parentForm = parentForm;
 			pref = new Preference();
-			torrentPathTB.Text = pref.GetStringPreference("TorrentPath");
+			// Preference stores the text "null" for a missing key and returns null only on the first
+			// read, so each key is read once and "null" is never shown.
+			string torrentPath = pref.GetStringPreference("TorrentPath");
+			if(torrentPath != "null") torrentPathTB.Text = torrentPath;
 			this.retrieveNewsPage1CB.Checked = pref.GetBoolPreference("GetNewsPage1OnStartUp",true);
 			this.retrieveNewsPage2CB.Checked = pref.GetBoolPreference("GetNewsPage2OnStartUp",true);
 			this.checkForNewCB.Checked = pref.GetBoolPreference("CheckForNewOnStartUp",true);
-			// Preference stores the text "null" for a missing key; the proxy fields stay blank
-			// unless both keys hold something else.
-			if(pref.GetStringPreference("ProxyServer") != "null" && pref.GetStringPreference("ProxyPort") != "null"){
-				this.serverTB.Text = pref.GetStringPreference("ProxyServer");
-				this.portTB.Text = pref.GetStringPreference("ProxyPort");
+			// The proxy fields stay blank unless both keys hold something other than "null".
+			string proxyServer = pref.GetStringPreference("ProxyServer");
+			string proxyPort = pref.GetStringPreference("ProxyPort");
+			if(proxyServer != "null" && proxyPort != "null"){
+				this.serverTB.Text = proxyServer;
+				this.portTB.Text = proxyPort;
 			}
 
 		}
