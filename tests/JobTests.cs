@@ -312,6 +312,14 @@ public class JobTests : AppTest
 		Click("settingsMI_Click");
 		Assert.Null(form.sna.Proxy);
 		Assert.Equal("", new Preference().GetStringPreference("ProxyServer"));
+
+		// Settings missing from the file show blank fields on every opening.
+		File.Delete(Path.Combine(StandIn.Dir, "SuprNovaXP.config"));
+		for (int opening = 0; opening < 2; opening++)
+		{
+			SettingsForm blank = new SettingsForm(form);
+			Assert.Equal("||", Find<TextBox>(blank, t => t.Name == "torrentPathTB").Text + "|" + Find<TextBox>(blank, t => t.Name == "serverTB").Text + "|" + Find<TextBox>(blank, t => t.Name == "portTB").Text);
+		}
 	}
 
 	[Fact]
