@@ -51,8 +51,8 @@ namespace SuprNovaXP {
 				return def;
 			}
 		}
-		public void SetStringPreference(string key,string i){
-			SelectedProfile.SetValue("Preferences", key, i);	
+		public void SetStringPreference(string key,string value){
+			SelectedProfile.SetValue("Preferences", key, value);	
 		}
 		public string GetStringPreference(string key){
 			if(SelectedProfile.GetValue("Preferences",key)!= null){
