@@ -1075,7 +1075,7 @@ namespace SuprNovaXP
 						// Get total read lines
 						progressBar1.Minimum = 0;
 						// An unknown length (-1) clamps to 0, as in SuprNovaAdapter.MakeWebRequest.
-						progressBar1.Maximum = (int)Math.Max(0L, Math.Min((long)int.MaxValue, response.ContentLength));
+						progressBar1.Maximum = (int)Math.Max(0L, Math.Min(int.MaxValue, response.ContentLength));
 						progressBar1.Value = 0;
 
 						localStream = File.Create(localFilename);
@@ -1100,7 +1100,7 @@ namespace SuprNovaXP
 							returnBytesProcessed = Math.Round((double)(bytesProcessed / 1024));
 							whatOfWhatLabel.Text = " ( " + returnBytesProcessed + " of " + returnTotalBytes + "K)";
 
-							progressBar1.Value = (int)Math.Min((long)progressBar1.Maximum, (long)progressBar1.Value + bytesRead);
+							progressBar1.Value = (int)Math.Min(progressBar1.Maximum, (long)progressBar1.Value + bytesRead);
 						} while (bytesRead > 0);
 
 					}

@@ -628,7 +628,7 @@ namespace SuprNovaXP
 							long contentLength = myWebResponse.ContentLength;
 							// An unknown length (-1) clamps to 0, and a huge one clamps to
 							// int.MaxValue, so the value can always be used as a progress maximum.
-							int expectedLength = (int)Math.Max(0L, Math.Min((long)int.MaxValue, contentLength));
+							int expectedLength = (int)Math.Max(0L, Math.Min(int.MaxValue, contentLength));
 							_baseForm.progressBar1.Maximum = expectedLength;
 							_baseForm.progressBar1.Value = 0;
 							// The division is done in integers before rounding, so 5000 bytes
@@ -643,7 +643,7 @@ namespace SuprNovaXP
 								// nothing and ends the loop.
 								int i = srResponse.Read(chars, 0, chars.Length);
 								sw.Write(chars, 0, i);
-								_baseForm.progressBar1.Value = (int)Math.Min((long)_baseForm.progressBar1.Maximum, (long)_baseForm.progressBar1.Value + i);
+								_baseForm.progressBar1.Value = (int)Math.Min(_baseForm.progressBar1.Maximum, (long)_baseForm.progressBar1.Value + i);
 								_baseForm.whatOfWhatLabel.Text = " ( " + Math.Round((double)(_baseForm.progressBar1.Value / 1024)) + "K of " + tSize + "K)";
 								if(i <= 0)
 								{
