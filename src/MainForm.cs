@@ -1563,7 +1563,7 @@ namespace SuprNovaXP
 				}
 				FileInfo fi = new FileInfo(new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOfAny(new char[] {'/', '\\'})+1));
 
-					TorrentInfoForm tif = new TorrentInfoForm(torrentFile.Substring(torrentFile.LastIndexOfAny(new char[] {'/', '\\'})+1), listView1.SelectedItems[0].SubItems[1].Text,
+				TorrentInfoForm tif = new TorrentInfoForm(torrentFile.Substring(torrentFile.LastIndexOfAny(new char[] {'/', '\\'})+1), listView1.SelectedItems[0].SubItems[1].Text,
 					listView1.SelectedItems[0].SubItems[2].Text, listView1.SelectedItems[0].SubItems[3].Text,
 					listView1.SelectedItems[0].SubItems[4].Text, listView1.SelectedItems[0].SubItems[5].Text,
 					listView1.SelectedItems[0].SubItems[6].Text, listView1.SelectedItems[0].SubItems[7].Text);
