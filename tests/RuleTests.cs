@@ -8,7 +8,7 @@ using SuprNovaXP;
 using Xunit;
 
 /// <summary>
-/// The rules the jobs rest on: settings, sorting, listings, parsing and the torrent reader.
+/// The rules the user tasks rest on: settings, sorting, listings, parsing and the torrent reader.
 /// </summary>
 public class RuleTests : AppTest
 {

@@ -11,7 +11,7 @@ using Xunit;
 /// <summary>
 /// One test for each task a user does, through MainForm's own handlers against the stand-in.
 /// </summary>
-public class JobTests : AppTest
+public class UserTaskTests : AppTest
 {
 	[Fact]
 	public void StartOpensAtSavedPlaceShowsMirrorAndListsNews()
