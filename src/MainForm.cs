@@ -1552,7 +1552,8 @@ namespace SuprNovaXP
 				}
 
 				// download torrent; one the user downloaded before stays in the folder after
-				bool downloadedBefore = File.Exists(new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOfAny(new char[] {'/', '\\'})+1));
+				FileInfo fi = new FileInfo(new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOfAny(new char[] {'/', '\\'})+1));
+				bool downloadedBefore = fi.Exists;
 				try
 				{
 					DownloadFile(torrentFile, new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOfAny(new char[] {'/', '\\'})+1));
@@ -1561,7 +1562,6 @@ namespace SuprNovaXP
 				{
 					ex.ToString();
 				}
-				FileInfo fi = new FileInfo(new Preference().GetStringPreference("TorrentPath") + "\\" + torrentFile.Substring(torrentFile.LastIndexOfAny(new char[] {'/', '\\'})+1));
 
 				TorrentInfoForm tif = new TorrentInfoForm(torrentFile.Substring(torrentFile.LastIndexOfAny(new char[] {'/', '\\'})+1), listView1.SelectedItems[0].SubItems[1].Text,
 					listView1.SelectedItems[0].SubItems[2].Text, listView1.SelectedItems[0].SubItems[3].Text,

@@ -205,7 +205,7 @@ public class UserTaskTests : AppTest
 	}
 
 	[Fact]
-	public void TorrentInfoShowsListingTrackerAndFilesThenDeletesTheFile()
+	public void TorrentInfoShowsListingTrackerAndFilesThenDeletesTheFileUnlessDownloadedBefore()
 	{
 		Click("refreshMirrorMI_Click");
 		Update("News", "Both");
@@ -223,6 +223,12 @@ public class UserTaskTests : AppTest
 		Assert.Contains("Category: Anime - Series", info);
 		Assert.Equal(new[] { "sky_pirates\\Sky Pirates 01.avi 183500800", "sky_pirates\\Sky Pirates 02.avi 183400000", "sky_pirates\\extras\\Credits.txt 1200" }, files);
 		Assert.False(File.Exists(Path.Combine(StandIn.Dir, "sky_pirates.torrent")));
+
+		// A .torrent the user downloaded before stays after Close.
+		File.WriteAllBytes(Path.Combine(StandIn.Dir, "sky_pirates.torrent"), SiteFile("66.90.75.92/suprnova/torrents/sky_pirates.torrent"));
+		OnDialog(dialog => Press(dialog, "Close"));
+		Click("getInfoCMI_Click");
+		Assert.True(File.Exists(Path.Combine(StandIn.Dir, "sky_pirates.torrent")));
 	}
 
 	[Fact]
